@@ -1,0 +1,6 @@
+public interface IConnector
+{
+    bool CanShow { get; }
+    void Initialize();
+    void Show();
+}
