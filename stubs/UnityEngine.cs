@@ -128,12 +128,16 @@ namespace UnityEngine
             if(value == active) return;
             bool was = activeInHierarchy;
             active = value;
-            if(was == activeInHierarchy) return;
-            foreach(Transform t in transform.Descendants())
-                if(t.gameObject.activeSelf)
-                    foreach(MonoBehaviour b in t.gameObject.components.OfType<MonoBehaviour>().ToList())
-                        if(value) b.Wake();
-                        else if(b.enabled) b.Call("OnDisable");
+            if(was != activeInHierarchy) Toggle(value);
+        }
+
+        // OnEnable or OnDisable down the hierarchy, through the children that are active themselves.
+        void Toggle(bool value)
+        {
+            foreach(MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
+                if(value) b.Wake();
+                else if(b.enabled) b.Call("OnDisable");
+            foreach(Transform child in transform.children.ToList()) if(child.gameObject.active) child.gameObject.Toggle(value);
         }
 
         // Calls the named method, private ones too, on each component, with no argument or one.

@@ -20,7 +20,7 @@ namespace Spine
             }
         }
 
-        private void Awake()
+        private void OnEnable()
         {
             list.Add(this);
             ac.mute = muted;
