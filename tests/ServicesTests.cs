@@ -96,13 +96,13 @@ public class ServicesTests
         GameServicesWrapper.ShowLeaderboard("best");
         GameServicesWrapper.ReportScore("best", 12);
         Assert.False(GameServicesWrapper.UnlockAchievement("first"));
-        Assert.DoesNotContain("Game Center: leaderboard", Game.log.ToString());
         Assert.DoesNotContain("Game Center: score", Game.log.ToString());
 
         GameCenterBinding.signInFails = false;
         GameServicesWrapper.ShowLeaderboards();
         Assert.Contains("Game Center: player signed in", Game.log.ToString());
         Assert.Contains("Game Center: Leaderboards", Game.log.ToString());
+        Assert.DoesNotContain("Game Center: leaderboard best", Game.log.ToString());
         GameServicesWrapper.ShowAchievements();
         GameServicesWrapper.ReportScore("best", 12);
         Assert.True(GameServicesWrapper.UnlockAchievement("first"));
