@@ -436,7 +436,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public enum ThreadPriority { Low, BelowNormal, Normal, High }
+    public enum ThreadPriority { Low, Normal, High }
 
     // A real HTTP GET; HttpClient honours http_proxy.
     public class WWW

@@ -34,7 +34,7 @@ public class AdsTests
     }
 
     [Fact]
-    public void SdksStartOneAFrameThenDefaultSavedAndServerPlans()
+    public void SdksStartOneAFrameThenSavedAndServerPlans()
     {
         Game.Reset();
         PlayerPrefs.SetString("ad_networks_mediation", "5\nunity\nchartboost");
