@@ -75,7 +75,7 @@ public class InterstitialManager : BaseClass
 		// listed twice is drawn more often; applovin here is 3 in 5 among the backups.
 		string initial = "8\ninmobi,applovin\napplovin,applovin,applovin,unityads,chartboost";
 
-		var savedAny = EncryptedPlayerPrefs.GetString("ad_networks_mediation", initial);
+		var saved = EncryptedPlayerPrefs.GetString("ad_networks_mediation", initial);
 
 		// Defaults are applied first, then a saved plan replaces them. Only plans that GetNetworks
 		// accepted are ever saved.
@@ -83,7 +83,7 @@ public class InterstitialManager : BaseClass
 
 		if (EncryptedPlayerPrefs.HasKey("ad_networks_mediation"))
 		{
-			initial = savedAny;
+			initial = saved;
 			GetNetworks(initial);
 		}
 
@@ -224,63 +224,63 @@ public class InterstitialManager : BaseClass
 			return;
 		}
 
-		string[] _networks = parts[1].Split(new [] { ',' });
+		string[] networkNames = parts[1].Split(new [] { ',' });
 
-		List<string> __networks = new List<string>();
+		List<string> validNetworks = new List<string>();
 
-		for (int i = 0; i < _networks.Length; i++)
+		for (int i = 0; i < networkNames.Length; i++)
 		{
-			_networks[i] = _networks[i].ToLower();
+			networkNames[i] = networkNames[i].ToLower();
 
 			// "unity" is an alias of the unityads key. Names not in connectors are dropped.
-			if (_networks[i] == "unity")
+			if (networkNames[i] == "unity")
 			{
-				_networks[i] = "unityads";
+				networkNames[i] = "unityads";
 			}
 
-			if (ValidateNetwork(_networks[i]))
+			if (ValidateNetwork(networkNames[i]))
 			{
-				__networks.Add(_networks[i]);
+				validNetworks.Add(networkNames[i]);
 			}
 		}
 
-		string[] _backups = parts[2].Split(new [] { ',' });
+		string[] backupNames = parts[2].Split(new [] { ',' });
 
-		List<string> _mediation = new List<string>();
+		List<string> validBackups = new List<string>();
 
-		for (int i = 0; i < _backups.Length; i++)
+		for (int i = 0; i < backupNames.Length; i++)
 		{
-			_backups[i] = _backups[i].ToLower();
+			backupNames[i] = backupNames[i].ToLower();
 
-			if (_backups[i] == "unity")
+			if (backupNames[i] == "unity")
 			{
-				_backups[i] = "unityads";
+				backupNames[i] = "unityads";
 			}
 
-			if (ValidateNetwork(_backups[i]))
+			if (ValidateNetwork(backupNames[i]))
 			{
-				_mediation.Add(_backups[i]);
+				validBackups.Add(backupNames[i]);
 			}
 		}
 
 		// A plan without any known backup is rejected whole and not saved.
-		if (_mediation.Count == 0)
+		if (validBackups.Count == 0)
 		{
 			return;
 		}
 
 		// With no known primary, the backups act as primaries too.
-		if (__networks.Count == 0)
+		if (validNetworks.Count == 0)
 		{
-			for (int i = 0; i < _mediation.Count; i++)
+			for (int i = 0; i < validBackups.Count; i++)
 			{
-				__networks.Add(_mediation[i]);
+				validNetworks.Add(validBackups[i]);
 			}
 		}
 
 		this.rate = rate;
-		this.networks = __networks;
-		this.backups = _mediation;
+		this.networks = validNetworks;
+		this.backups = validBackups;
 		EncryptedPlayerPrefs.SetString("ad_networks_mediation", s);
 	}
 
