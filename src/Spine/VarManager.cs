@@ -28,14 +28,14 @@ namespace Spine
                             lookup.Add(v.name, new Var(v, field));
                         }
                 }
-                foreach(PropertyInfo field in type.GetProperties(BindingFlags.Static | BindingFlags.Public))
+                foreach(PropertyInfo property in type.GetProperties(BindingFlags.Static | BindingFlags.Public))
                 {
-                    object[] attribs = field.GetCustomAttributes(false);
+                    object[] attribs = property.GetCustomAttributes(false);
                     for(int i = 0; i < attribs.Length; i++)
                         if(attribs[i] is VarAttribute)
                         {
                             VarAttribute v = (VarAttribute)attribs[i];
-                            lookup.Add(v.name, new Var(v, field));
+                            lookup.Add(v.name, new Var(v, property));
                         }
                 }
             }
