@@ -106,7 +106,7 @@ public class GameServicesWrapper
 	{
 		if (GameCenterBinding.isPlayerAuthenticated())
 		{
-			GameCenterBinding.reportScore((long)score, id);
+			GameCenterBinding.reportScore(score, id);
 		}
 	}
 

@@ -29,7 +29,7 @@ namespace Spine
 
             for(int i = 0; i < u.Length; i++)
             {
-                UnlockItem itemGo = (UnlockItem)Instantiate(template);
+                UnlockItem itemGo = Instantiate(template);
                 itemGo.button.actions[0].parameter = "Click," + i;
                 itemGo.Init(u[i]);
 
