@@ -24,19 +24,19 @@ namespace Spine
             Badge.Set("unlockable_" + type, 0);
             if(items != null) for(int i = 0; i < items.Length; i++) Destroy(items[i].gc);
             unlockable = Unlockable.lookup[type];
-            UnlockableItem[] u = unlockable.items;
-            items = new UnlockItem[u.Length];
+            UnlockableItem[] unlockableItems = unlockable.items;
+            items = new UnlockItem[unlockableItems.Length];
 
-            for(int i = 0; i < u.Length; i++)
+            for(int i = 0; i < unlockableItems.Length; i++)
             {
-                UnlockItem itemGo = Instantiate(template);
-                itemGo.button.actions[0].parameter = "Click," + i;
-                itemGo.Init(u[i]);
+                UnlockItem item = Instantiate(template);
+                item.button.actions[0].parameter = "Click," + i;
+                item.Init(unlockableItems[i]);
 
-                itemGo.tc.parent = container.tc;
-                itemGo.tc.localPosition = new Vector3(container.pageSize * i, 0, 0);
-                itemGo.gc.SetActive(true);
-                items[i] = itemGo;
+                item.tc.parent = container.tc;
+                item.tc.localPosition = new Vector3(container.pageSize * i, 0, 0);
+                item.gc.SetActive(true);
+                items[i] = item;
             }
             template.gc.SetActive(false);
 
